@@ -564,7 +564,7 @@ namespace APEX_Prisoners
         [HarmonyPatch(nameof(PLOC_Stand.Exit))]
         [HarmonyPostfix]
         [HarmonyWrapSafe]
-        public static void Exit(PLOC_Run __instance)
+        public static void Exit(PLOC_Stand __instance)
         {
             if (Slide_Manager.is_allowed)
             {
