@@ -161,11 +161,10 @@ namespace APEX_Prisoners
             {
                 // x holds the vertical part and y the horizontal part. This order is kept all the
                 // way to the lines that write the ranges back.
-                Vector2 recoilVec = new Vector2(recoilData.verticalScale.GetRandom(), recoilData.horizontalScale.GetRandom());
+                Vector2 self_recoilVec = new Vector2(recoilData.verticalScale.GetRandom(), recoilData.horizontalScale.GetRandom());
                 float randomPower = recoilData.power.GetRandom();
 
                 //Recoil-Data
-                Vector2 self_recoilVec = recoilVec;
                 // After normalizing, the vector's length equals the random power. For example,
                 // (3,4) with power 2 becomes (1.2,1.6).
                 self_recoilVec.Normalize();
@@ -228,7 +227,7 @@ namespace APEX_Prisoners
                 // moving and trims the other axis after a large sweep.
                 self_recoilVec.y *= verAxis_Min_Multi * horzAxis_Plus_Multi;
 
-                float spread = (float)self_recoilVec.magnitude;
+                float spread = self_recoilVec.magnitude;
 
                 // Min equals Max, so the range holds a single value. This changes the shared data
                 // block, which is why the postfix must restore it.
