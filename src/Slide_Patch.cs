@@ -90,7 +90,7 @@ namespace APEX_Prisoners
         public static Vector3 GetExtraSpeedFromGround(Player.PlayerAgent client)
         {
             //Ground-Check on Truck
-            Vector3 speedBout = new Vector3(0, 0, 0);
+            Vector3 speedBout = Vector3.zero;
             Vector3 ground_rayRoute = client.transform.position + (Vector3.up * 0.2f);
 
             // The centre ray starts 0.2 above the feet and reaches 0.8. The fallback rays are
@@ -111,7 +111,7 @@ namespace APEX_Prisoners
                 Vector3 ground_normal = ground_hitData1.normal;
                 float ground_angleVec = Mathf.Acos(Vector3.Dot(ground_normal, Vector3.up)) * Mathf.Rad2Deg;
 
-                Vector3 actual_fixMove_OnlyY = new Vector3(0, client.PlayerCharacterController.m_lastActualFixedMove[1], 0);
+                Vector3 actual_fixMove_OnlyY = new Vector3(0, client.PlayerCharacterController.m_lastActualFixedMove.y, 0);
                 // The share of the last fixed move that was vertical, as a percentage. A value of
                 // 17 means 17% of that step.
                 float verVelMulti = (actual_fixMove_OnlyY.magnitude / client.PlayerCharacterController.m_lastActualFixedMove.magnitude) * 100;
@@ -151,7 +151,7 @@ namespace APEX_Prisoners
         /// </summary>
         public static Vector3 GetGroundNormalFromTriangle(Player.PlayerAgent client)
         {
-            Vector3 rtnNor = new Vector3(0, 1f, 0);
+            Vector3 rtnNor = Vector3.up;
             Vector3 ground_rayRoute = client.transform.position + (Vector3.up * 0.4f) + (client.transform.forward * 0.2f);
             bool hit = Physics.Raycast(ground_rayRoute, Vector3.down, out RaycastHit ground_hitData1, 1.4f, LayerManager.MASK_DEFAULT);
             if (hit)
@@ -524,7 +524,7 @@ namespace APEX_Prisoners
                 //Set Locomotion MoveVec
                 PLOC_Base.m_horVelInputCurrent = __instance.m_owner.Locomotion.HorizontalVelocity.normalized * buffer;
                 Vector3 speedVecOnlyDir = speedVec;
-                speedVecOnlyDir[1] = 0;
+                speedVecOnlyDir.y = 0;
                 Vector3 speedVecOnlyDirNor = speedVecOnlyDir.normalized;
 
                 // Blends in 10% of the real horizontal move direction and then restores the

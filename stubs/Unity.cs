@@ -43,21 +43,6 @@ namespace UnityEngine
             this.z = z;
         }
 
-        public float this[int index]
-        {
-            get => index switch { 0 => x, 1 => y, 2 => z, _ => throw new IndexOutOfRangeException() };
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException();
-                }
-            }
-        }
-
         public float magnitude => MathF.Sqrt(Dot(this, this));
 
         public Vector3 normalized
@@ -65,9 +50,11 @@ namespace UnityEngine
             get
             {
                 float length = magnitude;
-                return length > 0 ? new Vector3(x / length, y / length, z / length) : new Vector3(0, 0, 0);
+                return length > 0 ? new Vector3(x / length, y / length, z / length) : zero;
             }
         }
+
+        public static Vector3 zero => new Vector3(0, 0, 0);
 
         public static Vector3 up => new Vector3(0, 1, 0);
 
@@ -102,7 +89,7 @@ namespace UnityEngine
         /// <summary>
         /// The one ground plane, as a point on it and its unit normal.
         /// </summary>
-        public static Vector3 groundPoint = new Vector3(0, 0, 0);
+        public static Vector3 groundPoint = Vector3.zero;
         public static Vector3 groundNormal = Vector3.up;
 
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask)
