@@ -18,7 +18,7 @@ namespace APEX_Prisoners
         /// </summary>
         static Logs()
         {
-            // This gates debugChat. The shown code never sets it, so debugChat posts nothing
+            // This gates debugChat. Nothing in this plug-in sets it true, so debugChat posts nothing
             // unless something else turns it on.
             canChat = false;
             _logger = new ManualLogSource("Localia.APEX_Prisoners");
